@@ -7,5 +7,7 @@ namespace e_shop.backend.Options
         public string ApiKey { get; set; }
 
         public string RedirectUri { get; set; }
+
+        public string PaymentsUri { get; set; }
     }
 }

@@ -43,7 +43,7 @@ namespace e_shop.backend.Services
             var tmp = Encoding.UTF8.GetBytes(authValue);
             var authValue2 = $"Basic {Convert.ToBase64String(tmp)}";
 
-            var request = new HttpRequestMessage(HttpMethod.Post, "https://api.yookassa.ru/v3/payments");
+            var request = new HttpRequestMessage(HttpMethod.Post, myYookassaCredentialsOption.PaymentsUri);
             request.Headers.TryAddWithoutValidation("Authorization", authValue2);
             request.Headers.Add("Idempotence-Key", orderId.ToString());
             request.Headers.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
@@ -65,7 +65,7 @@ namespace e_shop.backend.Services
             var tmp = Encoding.UTF8.GetBytes(authValue);
             var authValue2 = $"Basic {Convert.ToBase64String(tmp)}";
 
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://api.yookassa.ru/v3/payments/" + orderKey);
+            var request = new HttpRequestMessage(HttpMethod.Get, myYookassaCredentialsOption.PaymentsUri + "/" + orderKey);
             request.Headers.TryAddWithoutValidation("Authorization", authValue2);
 
             var response = await myHttpClient.SendAsync(request);
