@@ -1,16 +1,20 @@
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using e_shop.backend.Database;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace e_shop.backend.Tests
 {
     public class OrdersTests : IClassFixture<ShopFactory>
     {
+        private readonly ShopFactory myFactory;
         private readonly HttpClient myShop;
         private readonly HttpClient myYookassa;
 
         public OrdersTests(ShopFactory factory)
         {
+            myFactory = factory;
             myShop = factory.CreateClient();
             myYookassa = factory.Yookassa.CreateClient();
         }
@@ -47,6 +51,19 @@ namespace e_shop.backend.Tests
             Assert.Equal(800, payment["amount"]["value"].GetValue<decimal>());
             Assert.Equal("Оплата заказа от +79990000001", payment["description"].GetValue<string>());
             Assert.Matches(@"^http://localhost:5000/order\?orderId=\d+$", payment["confirmation"]["return_url"].GetValue<string>());
+        }
+
+        [Fact]
+        public async Task AddOrderStoresNoRowsWhenYookassaRefusesThePayment()
+        {
+            var response = await myShop.PostAsJsonAsync("/api/orders/add-order", new
+            {
+                name = "Anna", phone = "+79990000005", products = new[] { new { title = "Gift", img = "gift.png", cost = 0, count = 1 } }
+            });
+
+            Assert.False(response.IsSuccessStatusCode);
+            using var scope = myFactory.Services.CreateScope();
+            Assert.Empty(scope.ServiceProvider.GetRequiredService<EShopDBContext>().Orders.Where(x => x.Phone == "+79990000005"));
         }
 
         [Fact]

@@ -13,6 +13,9 @@ namespace e_shop.backend.Controllers
     [Route("api/[controller]")]
     public class OrdersController : ControllerBase
     {
+        private static readonly object myOrderIdLock = new object();
+        private static long myLastOrderId;
+
         private readonly EShopDBContext myDbContext;
         private readonly YookassaPaymentService myPaymentService;
 
@@ -27,6 +30,10 @@ namespace e_shop.backend.Controllers
         {
             var orderCost = request.Products.Sum(x => x.Cost);
             var orderId = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            lock (myOrderIdLock)
+            {
+                orderId = myLastOrderId = Math.Max(orderId, myLastOrderId + 1);
+            }
             var response = await myPaymentService.CreatePaymentRequest(orderCost, $"Оплата заказа от {request.Phone}", orderId);
 
             foreach (var productModel in request.Products)
@@ -120,7 +127,7 @@ namespace e_shop.backend.Controllers
             var paid = await myPaymentService.isOrderPaid(order.OrderKey);
             if (!order.Paid & paid)
             {
-                order.Paid = true;
+                await myDbContext.Orders.Where(x => x.OrderId == orderId).ForEachAsync(x => x.Paid = true);
                 await myDbContext.SaveChangesAsync();
             }
 

@@ -52,6 +52,7 @@ namespace e_shop.backend.Services
             request.Content = new StringContent(torequstString, Encoding.UTF8, "application/json");
 
             var response = await myHttpClient.SendAsync(request);
+            response.EnsureSuccessStatusCode();
 
             var responseBody = await response.Content.ReadAsStringAsync();
             var yookassaPaymentResponse = JsonConvert.DeserializeObject<YookassaPaymentResponse>(responseBody);
