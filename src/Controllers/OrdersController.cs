@@ -107,7 +107,7 @@ namespace e_shop.backend.Controllers
         }
 
         [HttpPost("delete-order")]
-        public async Task<IActionResult> GetOrders([FromQuery] long orderId)
+        public async Task<IActionResult> DeleteOrder([FromQuery] long orderId)
         {
             myDbContext.Orders.Remove(new Order { Id = orderId });
             await myDbContext.SaveChangesAsync();
