@@ -24,7 +24,7 @@ namespace e_shop.backend.Services
 
         public async Task<YookassaPaymentResponse> CreatePaymentRequest(float amount, string description, long orderId)
         {
-            var torequest = new YookassaPaymentRequest
+            var paymentRequest = new YookassaPaymentRequest
             {
                 Amount = new YookassaPaymentRequestAmount
                 {
@@ -40,34 +40,29 @@ namespace e_shop.backend.Services
                 Description = description
             };
             var authValue = myYookassaCredentialsOption.ShopId + ":" + myYookassaCredentialsOption.ApiKey;
-            var tmp = Encoding.UTF8.GetBytes(authValue);
-            var authValue2 = $"Basic {Convert.ToBase64String(tmp)}";
+            var authHeader = $"Basic {Convert.ToBase64String(Encoding.UTF8.GetBytes(authValue))}";
 
             var request = new HttpRequestMessage(HttpMethod.Post, myYookassaCredentialsOption.PaymentsUri);
-            request.Headers.TryAddWithoutValidation("Authorization", authValue2);
+            request.Headers.TryAddWithoutValidation("Authorization", authHeader);
             request.Headers.Add("Idempotence-Key", orderId.ToString());
             request.Headers.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
-            var torequstString = Newtonsoft.Json.JsonConvert.SerializeObject(torequest);
-            request.Content = new StringContent(torequstString, Encoding.UTF8, "application/json");
+            request.Content = new StringContent(JsonConvert.SerializeObject(paymentRequest), Encoding.UTF8, "application/json");
 
             var response = await myHttpClient.SendAsync(request);
             response.EnsureSuccessStatusCode();
 
             var responseBody = await response.Content.ReadAsStringAsync();
-            var yookassaPaymentResponse = JsonConvert.DeserializeObject<YookassaPaymentResponse>(responseBody);
-
-            return yookassaPaymentResponse;
+            return JsonConvert.DeserializeObject<YookassaPaymentResponse>(responseBody);
         }
 
         public async Task<bool> isOrderPaid(string orderKey)
         {
             var authValue = myYookassaCredentialsOption.ShopId + ":" + myYookassaCredentialsOption.ApiKey;
-            var tmp = Encoding.UTF8.GetBytes(authValue);
-            var authValue2 = $"Basic {Convert.ToBase64String(tmp)}";
+            var authHeader = $"Basic {Convert.ToBase64String(Encoding.UTF8.GetBytes(authValue))}";
 
             var request = new HttpRequestMessage(HttpMethod.Get, myYookassaCredentialsOption.PaymentsUri + "/" + orderKey);
-            request.Headers.TryAddWithoutValidation("Authorization", authValue2);
+            request.Headers.TryAddWithoutValidation("Authorization", authHeader);
 
             var response = await myHttpClient.SendAsync(request);
 
